@@ -43,7 +43,7 @@ namespace VelvoLio.Utility
                 throw new ArgumentException("创建连接失败，请检查网络连接或URL");
             }
             HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse;
-            using (var stream = response.GetResponseStream())
+            using (var stream = Buffer(response))
             {
                 // The buffer is sized from the stream's reported Length, so the returned array has
                 // exactly that many bytes.
@@ -82,7 +82,7 @@ namespace VelvoLio.Utility
             //异步返回执行的结果数据
             if (response != null)
             {
-                using (var stream = response.GetResponseStream())
+                using (var stream = Buffer(response))
                 {
                     address = new byte[stream.Length];//设置缓冲区大小，网络异常时无法获取stream的长度。
                     stream.Read(address, 0, address.Length);
@@ -107,8 +107,8 @@ namespace VelvoLio.Utility
             }
             var task = await request.GetResponseAsync();
             HttpWebResponse response = task as HttpWebResponse;
-            // The response stream is returned open, so the caller owns it and must dispose it.
-            st = response.GetResponseStream();
+            // The buffered copy is returned open, so the caller owns it and must dispose it.
+            st = Buffer(response);
             return st;
         }
 
@@ -139,14 +139,28 @@ namespace VelvoLio.Utility
             HttpWebResponse response = task as HttpWebResponse;
             if (response != null)
             {
-                var stream = response.GetResponseStream();
-                // The stream is rewound to its start before it is handed back, so the caller reads
-                // from the first byte.
+                var stream = Buffer(response);
+                // The buffered copy is rewound to its start before it is handed back, so the
+                // caller reads from the first byte.
                 stream.Position = 0;
                 st = stream;
             }
             return st;
         }
         #endregion
+
+        /// <summary>
+        /// 手机会缓冲响应，调用者读取 Length、设置 Position；这里把响应流复制到 MemoryStream，效果相同
+        /// </summary>
+        private static Stream Buffer(WebResponse response)
+        {
+            var buffer = new MemoryStream();
+            using (var stream = response.GetResponseStream())
+            {
+                stream.CopyTo(buffer);
+            }
+            buffer.Position = 0;
+            return buffer;
+        }
     }
 }
