@@ -28,6 +28,7 @@ public class Program
         var app = builder.Build();
         var api = new Api(app, app.Services.GetRequiredService<State>());
         Account.Map(api);
+        Forums.Map(api);
         return app;
     }
 }

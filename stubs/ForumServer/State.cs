@@ -75,6 +75,14 @@ public class State
     public Dictionary<string, string> Sessions { get; } = new Dictionary<string, string>();
     /// <summary>设备（_phone_imei）→ client_id</summary>
     public Dictionary<string, string> Clients { get; } = new Dictionary<string, string>();
+    /// <summary>验证码 vcode_md5 → 文字</summary>
+    public Dictionary<string, string> Captchas { get; } = new Dictionary<string, string>();
+    /// <summary>手机号 → 短信验证码</summary>
+    public Dictionary<string, string> SmsCodes { get; } = new Dictionary<string, string>();
+    /// <summary>登录失败过、下次登录要验证码的设备</summary>
+    public HashSet<string> LoginFailed { get; } = new HashSet<string>();
+    /// <summary>注册失败过、下次注册要验证码的设备</summary>
+    public HashSet<string> RegisterFailed { get; } = new HashSet<string>();
 
     public string NewId()
     {
@@ -118,6 +126,34 @@ public class State
         string bduss = Token(32);
         Sessions[bduss] = user.Id;
         return bduss;
+    }
+
+    /// <summary>
+    /// 新验证码：文字写到标准输出（没有图片文字），图片是空白占位
+    /// </summary>
+    public object NewCaptcha(string host)
+    {
+        string md5 = Token(16);
+        string text = Token(2);
+        Captchas[md5] = text;
+        Console.WriteLine("[captcha] " + md5 + ": " + text);
+        return new { vcode_md5 = md5, vcode_pic_url = "http://" + host + "/c/p/vcode?vcode_md5=" + md5 };
+    }
+
+    /// <summary>核对验证码，用过即失效</summary>
+    public bool CaptchaIsRight(string md5, string text)
+    {
+        string expected;
+        bool right = Captchas.TryGetValue(md5, out expected) && string.Equals(expected, text, StringComparison.OrdinalIgnoreCase);
+        Captchas.Remove(md5);
+        return right;
+    }
+
+    /// <summary>发短信验证码：没有手机网络，写到标准输出</summary>
+    public void SendSms(string phone)
+    {
+        SmsCodes[phone] = RandomNumberGenerator.GetInt32(100000, 1000000).ToString();
+        Console.WriteLine("[sms] " + phone + ": " + SmsCodes[phone]);
     }
 
     private class Seed
