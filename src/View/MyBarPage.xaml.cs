@@ -59,12 +59,12 @@ namespace VelvoLio.View
         }
 
         /// <summary>
-        /// Pull-to-refresh; the result of GetHot is passed on so the list stops its loading
+        /// Pull-to-refresh; the result of GetFavoLikeBar is passed on so the list stops its loading
         /// indicator with that outcome.
         /// </summary>
         private async void ListMyBar_RefreshRequested(object sender, EventArgs e)
         {
-            bool b = await ViewModelLocator.Instance.FavoLikeViewModel.GetHot();
+            bool b = await ViewModelLocator.Instance.FavoLikeViewModel.GetFavoLikeBar("1");
             ListMyBar.StopPullToRefreshLoading(b);
         }
 

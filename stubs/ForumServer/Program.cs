@@ -29,6 +29,7 @@ public class Program
         var api = new Api(app, app.Services.GetRequiredService<State>());
         Account.Map(api);
         Forums.Map(api);
+        Threads.Map(api);
         return app;
     }
 }

@@ -18,6 +18,8 @@ public class User
     public string Tbs { get; set; }
     public List<string> Likes { get; set; } = new List<string>();
     public List<string> Follows { get; set; } = new List<string>();
+    /// <summary>从"我的吧"删掉的、发过贴但没喜欢的吧</summary>
+    public List<string> Removed { get; set; } = new List<string>();
 }
 
 public class GoodClass
@@ -113,6 +115,16 @@ public class State
     public User UserByName(string name)
     {
         return Users.FirstOrDefault(u => u.Name == name);
+    }
+
+    public Thread ThreadById(string id)
+    {
+        return Threads.FirstOrDefault(t => t.Id == id);
+    }
+
+    public Bar BarById(string id)
+    {
+        return Bars.FirstOrDefault(b => b.Id == id);
     }
 
     public Bar BarByName(string name)
