@@ -65,6 +65,13 @@ public class Thread
     public HashSet<string> Dings { get; } = new HashSet<string>();
 }
 
+public class Picture
+{
+    public byte[] Bytes { get; set; }
+    public int Width { get; set; }
+    public int Height { get; set; }
+}
+
 public class State
 {
     private int nextId = 10000;
@@ -77,6 +84,8 @@ public class State
     public Dictionary<string, string> Sessions { get; } = new Dictionary<string, string>();
     /// <summary>设备（_phone_imei）→ client_id</summary>
     public Dictionary<string, string> Clients { get; } = new Dictionary<string, string>();
+    /// <summary>上传的图片：pic_id → 图片</summary>
+    public Dictionary<string, Picture> Pictures { get; } = new Dictionary<string, Picture>();
     /// <summary>验证码 vcode_md5 → 文字</summary>
     public Dictionary<string, string> Captchas { get; } = new Dictionary<string, string>();
     /// <summary>手机号 → 短信验证码</summary>

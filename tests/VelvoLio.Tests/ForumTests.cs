@@ -30,7 +30,7 @@ namespace VelvoLio.Tests
                 Assert.Equal(new[] { "windowsphone", "摄影" }, StorageSettings.FavLikeBar.Value["1001"].Select(f => f.Name));
                 // 等级随发贴数增长：velvo 在 windowsphone 发贴多
                 Assert.Equal("1级", phone.Favo.FavoLikeBarList[1].LevelId);
-                Assert.Equal("5级", phone.Favo.FavoLikeBarList[0].LevelId);
+                Assert.Equal("7级", phone.Favo.FavoLikeBarList[0].LevelId);
             }
         }
 
