@@ -30,6 +30,7 @@ public class Program
         Account.Map(api);
         Forums.Map(api);
         Threads.Map(api);
+        Posting.Map(api);
         return app;
     }
 }
