@@ -31,6 +31,7 @@ public class Program
         Forums.Map(api);
         Threads.Map(api);
         Posting.Map(api);
+        People.Map(api);
         return app;
     }
 }
