@@ -32,6 +32,7 @@ public class Program
         Threads.Map(api);
         Posting.Map(api);
         People.Map(api);
+        Feeds.Map(api);
         return app;
     }
 }

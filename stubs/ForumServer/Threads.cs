@@ -120,6 +120,12 @@ public static class Threads
         };
     }
 
+    /// <summary>文字里 @ 到的已有用户</summary>
+    public static IEnumerable<User> Mentions(State state, string text)
+    {
+        return Markup.Matches(text).Where(m => m.Groups[4].Success).Select(m => state.UserByName(m.Groups[4].Value)).Where(u => u != null);
+    }
+
     /// <summary>
     /// 把保存的文字分成内容项：文字 "0"、链接 "1"、图片 "3"（src 为图片 id）、@已有用户 "4"（带 uid）；
     /// 表情标记 #(…) 留作文字
