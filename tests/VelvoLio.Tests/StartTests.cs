@@ -12,7 +12,7 @@ namespace VelvoLio.Tests
         {
             using (var phone = new Phone())
             {
-                Assert.StartsWith(phone.State.Clients.Values.Single(), StorageSettings.UserCache.Value.ClientID);
+                Assert.Equal(phone.State.Clients.Values.Single(), StorageSettings.UserCache.Value.ClientID);
                 Assert.Equal("http://tb.himg.baidu.com/sys/portraitn/item/", StorageSettings.HeadImgUrl.Value);
                 Assert.Equal("/View/LogRegPage.xaml", phone.Page);
             }
