@@ -19,7 +19,7 @@ public static class Posting
             if (state.Threads.Any(t => t.AuthorId == user.Id && t.Title == call["title"]
                     && state.Posts.Any(p => p.Tid == t.Id && p.Floor == 1 && p.ParentId == null && p.Text == call["content"])))
                 return Api.Error("11", "重复发帖");
-            object captcha = CheckCaptcha(state, bar, call);
+            object captcha = state.CheckCaptcha(call, bar.NeedVcode, "info");
             if (captcha != null)
                 return captcha;
             var thread = new Thread { Id = state.NewId(), Fid = bar.Id, Title = call["title"], AuthorId = user.Id };
@@ -41,7 +41,7 @@ public static class Posting
                 if (floor == null)
                     return Api.Error("4", "该楼层已被删除");
             }
-            object captcha = CheckCaptcha(state, state.BarById(thread.Fid), call);
+            object captcha = state.CheckCaptcha(call, state.BarById(thread.Fid).NeedVcode, "info");
             if (captcha != null)
                 return captcha;
             var post = floor == null
@@ -81,20 +81,6 @@ public static class Posting
                 });
             }
         });
-    }
-
-    /// <summary>
-    /// 吧要验证码时：没填回答 "5"，填错回答 "6"，都在 info 里带新验证码；填对放行（返回 null）
-    /// </summary>
-    private static object CheckCaptcha(State state, Bar bar, Call call)
-    {
-        if (!bar.NeedVcode)
-            return null;
-        if (call["vcode"] == "")
-            return new { error_code = "5", error_msg = "请输入验证码", info = state.NewCaptcha(call.Host) };
-        if (!state.CaptchaIsRight(call["vcode_md5"], call["vcode"]))
-            return new { error_code = "6", error_msg = "验证码错误", info = state.NewCaptcha(call.Host) };
-        return null;
     }
 
     /// <summary>

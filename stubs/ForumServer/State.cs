@@ -170,6 +170,29 @@ public class State
         return right;
     }
 
+    /// <summary>
+    /// 需要验证码时：没填回答 "5"，填错回答 "6"，都在 field（帐号为 anti，发贴为 info）里带新验证码；
+    /// 不需要或填对则放行（返回 null）
+    /// </summary>
+    public object CheckCaptcha(Call call, bool needed, string field)
+    {
+        if (!needed)
+            return null;
+        string code;
+        if (call["vcode"] == "")
+            code = "5";
+        else if (!CaptchaIsRight(call["vcode_md5"], call["vcode"]))
+            code = "6";
+        else
+            return null;
+        return new Dictionary<string, object>
+        {
+            ["error_code"] = code,
+            ["error_msg"] = code == "5" ? "请输入验证码" : "验证码错误",
+            [field] = NewCaptcha(call.Host),
+        };
+    }
+
     /// <summary>发短信验证码：没有手机网络，写到标准输出</summary>
     public void SendSms(string phone)
     {

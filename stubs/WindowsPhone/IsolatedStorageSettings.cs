@@ -42,11 +42,6 @@ namespace System.IO.IsolatedStorage
             lock (values) return values.ContainsKey(key);
         }
 
-        public bool Remove(string key)
-        {
-            lock (values) return values.Remove(key);
-        }
-
         /// <summary>每个值存为（类型名，DataContractSerializer 写出的 XML）</summary>
         public void Save()
         {

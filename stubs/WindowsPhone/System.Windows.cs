@@ -90,13 +90,6 @@ namespace System.Windows
 
     public class ApplicationUnhandledExceptionEventArgs : EventArgs
     {
-        public ApplicationUnhandledExceptionEventArgs(Exception ex)
-        {
-            ExceptionObject = ex;
-        }
-
-        public Exception ExceptionObject { get; private set; }
-
         public bool Handled { get; set; }
     }
 
