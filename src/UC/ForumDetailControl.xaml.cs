@@ -176,9 +176,9 @@ namespace VelvoLio.UC
                                         // The image is the data after the 23-byte header; a
                                         // 1,000-byte response yields 977 bytes.
                                         ms.Write(newData, 23, newData.Length - 23);
+                                        // Rewound so the bitmap reads the image from its start.
+                                        ms.Position = 0;
                                         BitmapImage bi1 = new BitmapImage();
-                                        // The memory stream is not rewound after writing, so this
-                                        // takes it at its end position as written.
                                         bi1.SetSource(ms);
                                         imgContent.Source = bi1;
                                         imgContent.Tag = cm;

@@ -185,7 +185,10 @@ namespace VelvoLio.View
             if (imgUpload.Source != null)
             {
                 // The thread is posted from the ThemeUploadSuccess handler once the upload
-                // succeeds.
+                // succeeds; the handlers are registered anew, since it removed itself after an
+                // earlier upload.
+                Messenger.Default.Unregister(this);
+                RegisterMessage();
                 ViewModelLocator.Instance.FavoLikeViewModel.UploadPhoto(stream,true);
             }
             else
@@ -217,6 +220,8 @@ namespace VelvoLio.View
             imgUpload.Source = image;
             // Rewinds the stream after the preview read it so the upload sends the whole image.
             e.ChosenPhoto.Position = 0;
+            if (stream != null)
+                stream.Dispose();
             stream = e.ChosenPhoto;
         }
         /// <summary>

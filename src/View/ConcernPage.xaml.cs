@@ -117,14 +117,15 @@ namespace VelvoLio.View
             {
                 if (string.IsNullOrEmpty(e.Result))
                     return;
-                // Rejects "0" and pages beyond the total; Convert.ToInt32 throws on text that is
-                // not a whole number.
-                if (Convert.ToInt32(e.Result) > Convert.ToInt32(ViewModelLocator.Instance.PersonalDataViewModel.CurrentPage.TotalPage) || e.Result == "0")
+                // Rejects text that is not a whole number, pages below 1 and pages beyond the
+                // total.
+                int page;
+                if (!int.TryParse(e.Result, out page) || page > Convert.ToInt32(ViewModelLocator.Instance.PersonalDataViewModel.CurrentPage.TotalPage) || page <= 0)
                 {
                     MessageBox.Show("请输入正确的页码", "提示", MessageBoxButton.OK);
                     return;
                 }
-                ViewModelLocator.Instance.PersonalDataViewModel.ToConcernPageJumpCommand.Execute(e.Result);
+                ViewModelLocator.Instance.PersonalDataViewModel.ToConcernPageJumpCommand.Execute(page.ToString());
             }
         }
         #endregion
@@ -182,14 +183,14 @@ namespace VelvoLio.View
                     case CustomMessageBoxResult.LeftButton:
                         if (string.IsNullOrEmpty(TboxJump.Text))
                             return;
-                        // Compared as doubles, so "2.5" passes when the total is 3; "00" is not
-                        // caught by the "0" check.
-                        if (Convert.ToDouble(TboxJump.Text) > Convert.ToDouble(ViewModelLocator.Instance.PersonalDataViewModel.CurrentPage.TotalPage) || TboxJump.Text == "0")
+                        // Only a whole page number from 1 to the total is taken.
+                        int page;
+                        if (!int.TryParse(TboxJump.Text, out page) || page > Convert.ToDouble(ViewModelLocator.Instance.PersonalDataViewModel.CurrentPage.TotalPage) || page <= 0)
                         {
                             MessageBox.Show("请输入正确的页码", "提示", MessageBoxButton.OK);
                             return;
                         }
-                        ViewModelLocator.Instance.PersonalDataViewModel.ToConcernPageJumpCommand.Execute(TboxJump.Text);
+                        ViewModelLocator.Instance.PersonalDataViewModel.ToConcernPageJumpCommand.Execute(page.ToString());
                         break;
                     default:
                         break;

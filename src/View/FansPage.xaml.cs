@@ -111,15 +111,16 @@ namespace VelvoLio.View
                 }
                 else
                 {
-                    // Convert.ToInt32 throws on non-numeric text or when TotalPage is not a
-                    // number; "0" is rejected by comparing text, so "00" gets through.
-                    if (Convert.ToInt32(e.Result) > Convert.ToInt32(ViewModelLocator.Instance.PersonalDataViewModel.CurrentPage.TotalPage) || e.Result == "0")
+                    // Text that is not a whole number, and pages below 1 or beyond the total,
+                    // are rejected. Convert.ToInt32 throws when TotalPage is not a number.
+                    int page;
+                    if (!int.TryParse(e.Result, out page) || page > Convert.ToInt32(ViewModelLocator.Instance.PersonalDataViewModel.CurrentPage.TotalPage) || page <= 0)
                     {
                         MessageBox.Show("请输入正确的页码", "提示", MessageBoxButton.OK);
                     }
                     else
                     {
-                        ViewModelLocator.Instance.PersonalDataViewModel.ToFansPageJumpCommand.Execute(e.Result);
+                        ViewModelLocator.Instance.PersonalDataViewModel.ToFansPageJumpCommand.Execute(page.ToString());
                     }
                 }
             }
@@ -170,16 +171,16 @@ namespace VelvoLio.View
                         }
                         else
                         {
-                            // This compares as doubles, so "3.0" passes the range check while the
-                            // raw text is still what gets passed to the jump command. With
+                            // Only a whole page number from 1 to the total is taken. With
                             // TotalPage "12", "13" is rejected and "12" jumps.
-                            if (Convert.ToDouble(TboxJump.Text) > Convert.ToDouble(ViewModelLocator.Instance.PersonalDataViewModel.CurrentPage.TotalPage) || TboxJump.Text == "0")
+                            int page;
+                            if (!int.TryParse(TboxJump.Text, out page) || page > Convert.ToDouble(ViewModelLocator.Instance.PersonalDataViewModel.CurrentPage.TotalPage) || page <= 0)
                             {
                                 MessageBox.Show("请输入正确的页码", "提示", MessageBoxButton.OK);
                             }
                             else
                             {
-                                ViewModelLocator.Instance.PersonalDataViewModel.ToFansPageJumpCommand.Execute(TboxJump.Text);
+                                ViewModelLocator.Instance.PersonalDataViewModel.ToFansPageJumpCommand.Execute(page.ToString());
                             }
                         }
                         break;

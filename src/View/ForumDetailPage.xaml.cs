@@ -215,6 +215,7 @@ namespace VelvoLio.View
                                             stream.Read(temp, 0, temp.Length);
                                             MemoryStream ms = new MemoryStream();
                                             ms.Write(temp, 23, temp.Length - 23);
+                                            ms.Position = 0;
                                             BitmapImage source = new BitmapImage();
                                             source.SetSource(ms);
                                             ImageLarge.Source = source;

@@ -307,20 +307,19 @@ namespace VelvoLio.View
 
                             MemoryStream ms = new MemoryStream();
                             ms.Write(picbytes, 23, picbytes.Length - 23);
+                            ms.Position = 0;
 
                             try
                             {
-                                // Saving is enabled only here, once a picture has loaded; closing
-                                // the overlay turns it off again.
-                                btnSaveImg.IsEnabled = true;
                                 FloorProgress.IsIndeterminate = false;
 
                                 BitmapImage pic = new BitmapImage();
-                                // ms is not rewound after the Write, so SetSource starts reading
-                                // from wherever the stream's position was left.
                                 pic.SetSource(ms);
 
                                 NomalPic.Source = pic;
+                                // Saving is enabled only here, once a picture has loaded; closing
+                                // the overlay turns it off again.
+                                btnSaveImg.IsEnabled = true;
                             }
                             catch (Exception)
                             {

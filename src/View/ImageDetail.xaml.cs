@@ -123,6 +123,7 @@ namespace VelvoLio.View
                                 stream.Read(temp, 0, temp.Length);
                                 MemoryStream ms = new MemoryStream();
                                 ms.Write(temp, 23, temp.Length - 23);
+                                ms.Position = 0;
 
                                 try
                                 {

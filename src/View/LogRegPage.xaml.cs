@@ -32,7 +32,11 @@ namespace VelvoLio.View
                 {
                     SmsCode.Visibility = Visibility.Visible;
                     tbSmsCodePhone.Text = "激活短信已发送至" + txtRegMobile.Text;
-                    // 发送验证吗倒计时标识
+                    // 发送验证吗倒计时标识；先停下前一个倒计时
+                    if (newTimer != null)
+                    {
+                        newTimer.Stop();
+                    }
                     newTimer = new DispatcherTimer();
                     newTimer.Interval = TimeSpan.FromMilliseconds(1000);
                     newTimer.Tick += new EventHandler(newTimer_Tick);
@@ -49,7 +53,11 @@ namespace VelvoLio.View
                 if (b == true)
                 {
                     btnRepeat.Visibility = Visibility.Collapsed;
-                    // 发送验证吗倒计时标识
+                    // 发送验证吗倒计时标识；先停下前一个倒计时
+                    if (newTimer != null)
+                    {
+                        newTimer.Stop();
+                    }
                     newTimer = new DispatcherTimer();
                     newTimer.Interval = TimeSpan.FromMilliseconds(1000);
                     newTimer.Tick += new EventHandler(newTimer_Tick);
@@ -126,8 +134,8 @@ namespace VelvoLio.View
         }
 
         /// <summary>
-        /// Submits again after the captcha is entered. Login always passes "0" as the third
-        /// argument here, unlike the app bar path, which passes the stylePicker index.
+        /// Submits again after the captcha is entered. Login passes the stylePicker index as the
+        /// third argument, as the app bar path does.
         /// </summary>
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
@@ -135,7 +143,7 @@ namespace VelvoLio.View
             if (pivot.SelectedIndex == 0)//切换到登录
             {
                 tbPrompt.Text = "登录中";
-                ViewModelLocator.Instance.LogRegViewModel.Login(txtLoginName.Text, txtLoginPwd.Password, "0", txtVCode.Text);
+                ViewModelLocator.Instance.LogRegViewModel.Login(txtLoginName.Text, txtLoginPwd.Password, this.stylePicker.SelectedIndex.ToString(), txtVCode.Text);
             }
             else if (pivot.SelectedIndex == 1)//切换到注册
             {

@@ -97,7 +97,7 @@ namespace VelvoLio.View
                 }
             });
             // After the photo upload succeeds, the reply text is sent; the handler then
-            // unregisters itself, so one upload sends one reply.
+            // unregisters itself, so one upload sends one reply. Each upload registers it anew.
             Messenger.Default.Register<bool>(this, "ForumUploadSuccess", b =>
             {
                 if (b)
@@ -186,6 +186,10 @@ namespace VelvoLio.View
             // SetSource read the stream to its end; rewinding lets the upload read it from the
             // start.
             e.ChosenPhoto.Position = 0;
+            if (stream != null)
+            {
+                stream.Dispose();
+            }
             stream = e.ChosenPhoto;
             
         }
@@ -253,6 +257,8 @@ namespace VelvoLio.View
             {
 
                 // With a photo, the reply is sent later, by the "ForumUploadSuccess" handler.
+                Messenger.Default.Unregister(this);
+                RegisterMessage();
                 ViewModelLocator.Instance.FavoLikeViewModel.UploadPhoto(stream, false);
             }
             else

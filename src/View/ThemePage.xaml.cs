@@ -145,8 +145,8 @@ namespace VelvoLio.View
             base.OnNavigatedTo(e);
 
             // A "redirect" query string comes from a Start tile created by AppbarPin_OnClick, so
-            // the board is loaded from the name alone.
-            if (NavigationContext.QueryString.ContainsKey("redirect"))
+            // the board is loaded from the name alone; coming back keeps the page already loaded.
+            if (NavigationContext.QueryString.ContainsKey("redirect") && e.NavigationMode != NavigationMode.Back)
             {
                 string bar = HttpUtility.UrlDecode(NavigationContext.QueryString["redirect"]);
                 PageTitle.Text = bar;
@@ -264,23 +264,24 @@ namespace VelvoLio.View
                 {
                     case CustomMessageBoxResult.LeftButton:
                         // An empty entry does nothing. Pages above the current total are refused
-                        // with a message naming the total, and "0" is refused; anything else is
-                        // loaded as the page number text.
+                        // with a message naming the total, and text that is not a whole number
+                        // from 1 up is refused (TryParse leaves 0); anything else is loaded.
                         if (!string.IsNullOrEmpty(TboxJump.Text))
                         {
-                            if (Convert.ToDouble(TboxJump.Text) >
+                            int page;
+                            if (int.TryParse(TboxJump.Text, out page) && page >
                                 Convert.ToDouble(ViewModelLocator.Instance.FavoLikeViewModel.CurrentPage.TotalPage))
                             {
                                 MessageBox.Show("该分类一共只有" + ViewModelLocator.Instance.FavoLikeViewModel.CurrentPage.TotalPage + "页，请重新输入页码", "提示", MessageBoxButton.OK);
                             }
-                            else if (TboxJump.Text == "0")
+                            else if (page <= 0)
                             {
                                 MessageBox.Show("请输入正确的页码", "提示", MessageBoxButton.OK);
                             }
                             else
                             {
                                 ViewModelLocator.Instance.FavoLikeViewModel.GetThemePage(ViewModelLocator.Instance.FavoLikeViewModel.CurrentForum.Name,
-                                    TboxJump.Text);
+                                    page.ToString());
                             }
 
                         }
@@ -312,7 +313,7 @@ namespace VelvoLio.View
         }
         /// <summary>
         /// Same page-jump rules as the dialog in AppbarJump_OnClick: reject above the total page
-        /// count and "0", otherwise load that page.
+        /// count and anything but a whole number from 1 up, otherwise load that page.
         /// </summary>
         private void PopUpPromptStringCompleted(object sender, PopUpEventArgs<string, PopUpResult> e)
         {
@@ -320,18 +321,19 @@ namespace VelvoLio.View
             {
                 if (!String.IsNullOrEmpty(e.Result))
                 {
-                    if (Convert.ToInt32(e.Result) > Convert.ToInt32(ViewModelLocator.Instance.FavoLikeViewModel.CurrentPage.TotalPage))
+                    int page;
+                    if (int.TryParse(e.Result, out page) && page > Convert.ToInt32(ViewModelLocator.Instance.FavoLikeViewModel.CurrentPage.TotalPage))
                     {
                         MessageBox.Show("该分类一共只有" + ViewModelLocator.Instance.FavoLikeViewModel.CurrentPage.TotalPage + "页，请重新输入页码", "提示", MessageBoxButton.OK);
                     }
-                    else if (e.Result == "0")
+                    else if (page <= 0)
                     {
                         MessageBox.Show("请输入正确的页码", "提示", MessageBoxButton.OK);
                     }
                     else
                     {
                         ViewModelLocator.Instance.FavoLikeViewModel.GetThemePage(ViewModelLocator.Instance.FavoLikeViewModel.CurrentForum.Name,
-                            e.Result);
+                            page.ToString());
                     }
 
                 }
@@ -400,7 +402,7 @@ namespace VelvoLio.View
                 BackgroundImage = new Uri("/Background.png", UriKind.Relative)
             };
 
-            var url = new Uri("/View/ThemePage.xaml?redirect=" + PageTitle.Text, UriKind.RelativeOrAbsolute);
+            var url = new Uri("/View/ThemePage.xaml?redirect=" + HttpUtility.UrlEncode(PageTitle.Text), UriKind.RelativeOrAbsolute);
             // An existing tile with the same address is deleted first so the board ends up with
             // one fresh tile.
             var currentTile = LiveTileHelper.GetTile(url);

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace WatermarkedTextBoxControl
 {
@@ -91,6 +92,11 @@ namespace WatermarkedTextBoxControl
                 {
                     be.UpdateSource();
                 }
+            }
+            // Text set or cleared in code while the box is not focused updates the watermark too.
+            if ((WatermarkContent != null) && (FocusManager.GetFocusedElement() != this))
+            {
+                DetermineWatermarkContentVisibility();
             }
         }
 
