@@ -33,10 +33,8 @@ namespace VelvoLio.Utility
 
         public static bool CheckNetWorkIsAlivalibe()
         {
-            // This returns false only on the emulator with no network. On a real device it always
-            // returns true.
-            if (!DeviceNetworkInformation.IsNetworkAvailable
-                && Microsoft.Devices.Environment.DeviceType == DeviceType.Emulator)
+            // This returns false whenever the phone or the emulator has no network.
+            if (!DeviceNetworkInformation.IsNetworkAvailable)
             {
                 return false;
             }

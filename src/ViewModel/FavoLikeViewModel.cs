@@ -408,7 +408,7 @@ namespace VelvoLio.ViewModel
                 return toHotForumDetailPageCommand ?? (toHotForumDetailPageCommand = new RelayCommand<HotListModel>(
                     kz =>
                     {
-                        GlobalNavigationService.SafelyNavigateTo("/View/ForumDetailPage.xaml?Title=" + kz.Title);
+                        GlobalNavigationService.SafelyNavigateTo("/View/ForumDetailPage.xaml?Title=" + HttpUtility.UrlEncode(kz.Title));
                         ReplyNum = "0";
                         CurrentForumDetailPage.HasMore = "0";
                         CurrentForumDetailPage.HasPrev = "0";
@@ -671,8 +671,8 @@ namespace VelvoLio.ViewModel
                             return;
                         }
 
-                        //已显示的楼层数 > 总楼层数 时无action
-                        if (Convert.ToInt32(FloorPage.TotalCount) <= SubFloorList.Count)
+                        //已显示的楼层数（不计首行的本楼）>= 总楼层数 时无action
+                        if (Convert.ToInt32(FloorPage.TotalCount) <= SubFloorList.Count - 1)
                         {
                             return;
                         }
@@ -753,7 +753,7 @@ namespace VelvoLio.ViewModel
             HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(RequestURL.UploadPhoto);
             request.Method = "POST";
             //设置request的ContentType
-            request.ContentType = "multipart/form-data; boundary=--------" + random + "\r\n";
+            request.ContentType = "multipart/form-data; boundary=--------" + random;
 
             //开始异步请求
             request.BeginGetRequestStream(new AsyncCallback(HanlderphotoSendRequest), request);
@@ -869,7 +869,7 @@ namespace VelvoLio.ViewModel
                 }
 
                 //写入最后的结束边界符
-                byte[] endsp = Encoding.UTF8.GetBytes("\r\n--" + boundarysp + "\r\n");
+                byte[] endsp = Encoding.UTF8.GetBytes("\r\n--" + boundarysp + "--\r\n");
                 requestStream.Write(endsp, 0, endsp.Length);
 
                 // The request stream must be closed before BeginGetResponse. Otherwise the body is
@@ -900,6 +900,7 @@ namespace VelvoLio.ViewModel
                 Stream responseStream = response.GetResponseStream();
 
                 UploadModel uploadModel = DataContractJSONSerializationHelper.Deserialize(responseStream, typeof(UploadModel)) as UploadModel;
+                response.Close();
 
                 Deployment.Current.Dispatcher.BeginInvoke(delegate { UploadProgress = false; });
 
@@ -948,6 +949,7 @@ namespace VelvoLio.ViewModel
                 Utilities.ShowToastPrompt("", "网络异常，请检查网络设置");
                 return;
             }
+            string typedContent = content;//重试时用原文，图片只附加一次
             if (!string.IsNullOrEmpty(UploadInfo.PicId))
             {
                 // An uploaded picture is attached by appending markup to the text. For example,
@@ -1096,7 +1098,7 @@ namespace VelvoLio.ViewModel
 
                 // The retry is started before the counter is increased. The repeated call runs up
                 // to its first await before tryTimes++ executes.
-                AddTheme(title, content, anonymous, vcode);
+                AddTheme(title, typedContent, anonymous, vcode);
                 tryTimes++;
             }
         }
@@ -1174,7 +1176,7 @@ namespace VelvoLio.ViewModel
                 FloorProgress = true;
             }
 
-
+            string typedContent = content;//重试时用原文，图片只附加一次
             if (!string.IsNullOrEmpty(UploadInfo.PicId))
             {
                 // This appends the same picture markup as in AddTheme, using the last successful
@@ -1244,9 +1246,9 @@ namespace VelvoLio.ViewModel
                     if (addThemeModel.ErrorCode == "0")
                     {
                         Utilities.ShowToastPrompt("", "回复成功");
-                        // The one-second pause comes before navigating and reloading, and it holds
-                        // the calling thread for that time.
-                        Thread.Sleep(1000);
+                        // The one-second pause comes before navigating and reloading; it is awaited,
+                        // so the calling thread is not held.
+                        await Task.Delay(1000);
                         // An empty floorNum means a reply to the thread rather than to a floor.
                         // The app returns to the thread and loads from its last post, which needs
                         // ForumDetailList to be non-empty.
@@ -1392,7 +1394,7 @@ namespace VelvoLio.ViewModel
                     Utilities.ShowToastPrompt("", "回复失败，请重试!");
                     return;
                 }
-                Reply(content, vCode, floorNum, quoteId, anonymous);
+                Reply(typedContent, vCode, floorNum, quoteId, anonymous);
                 tryTimes++;
             }
         }
@@ -1422,6 +1424,7 @@ namespace VelvoLio.ViewModel
             if (!Utilities.CheckNetWorkIsAlivalibe())
             {
                 Utilities.ShowToastPrompt("", "网络异常，请检查网络设置");
+                ThemeProgress = false;
                 return;
             }
             List<string> para = new List<string>();
@@ -1491,6 +1494,7 @@ namespace VelvoLio.ViewModel
             if (!Utilities.CheckNetWorkIsAlivalibe())
             {
                 Utilities.ShowToastPrompt("", "网络异常，请检查网络设置");
+                ThemeProgress = false;
                 return;
             }
             List<string> para = new List<string>();
@@ -2153,9 +2157,9 @@ namespace VelvoLio.ViewModel
                     Utilities.ShowToastPrompt("", "楼层加载失败，请重新加载!");
                     return;
                 }
-                // The retry passes size 0, so a failed partial refetch retries as a full page
-                // append.
-                GetFloor(kz, pn, 0);
+                // The retry passes the same size, so a failed partial refetch appends only the
+                // rows not shown yet.
+                GetFloor(kz, pn, size);
                 tryTimes++;
             }
         }
@@ -2515,7 +2519,7 @@ namespace VelvoLio.ViewModel
                     Utilities.ShowToastPrompt("", Parameters.ErrorMsg);
                     return;
                 }
-                GetHot();
+                BarSug();
                 tryTimes++;
             }
         }

@@ -96,6 +96,7 @@ namespace VelvoLio.ViewModel
             {
                 Utilities.ShowToastPrompt("", "网络异常，请检查网络设置");
                 IsBusy = false;
+                Prompt = Visibility.Collapsed;
                 return;
             }
             else
@@ -215,6 +216,7 @@ namespace VelvoLio.ViewModel
             if (!Utilities.CheckNetWorkIsAlivalibe())
             {
                 Utilities.ShowToastPrompt("", "网络异常，请检查网络设置");
+                Prompt = Visibility.Collapsed;
                 return;
             }
             else
@@ -295,6 +297,7 @@ namespace VelvoLio.ViewModel
             {
                 Utilities.ShowToastPrompt("", "网络异常，请检查网络设置");
                 IsBusy = false;
+                Prompt = Visibility.Collapsed;
                 return;
             }
             else
@@ -329,6 +332,8 @@ namespace VelvoLio.ViewModel
 
                 if (loginModel.ErrorCode == "0")//登录成功
                 {
+                    // A success gives the next run its full number of tries again.
+                    tryTimes = 0;
                     // LoginName stores what the user typed, which may be a phone number.
                     // UserCache.UserName stores the name the server returned.
                     StorageSettings.LoginName.Value = userName;
@@ -375,8 +380,7 @@ namespace VelvoLio.ViewModel
 
         /// <summary>
         /// Lists the user's followed forums for the first page only (pn=1). It needs the BDUSS
-        /// stored by a successful sign-in. There is no try/catch here, so errors escape this async
-        /// void method.
+        /// stored by a successful sign-in. A failed request shows the network error.
         /// </summary>
         public async void LikeBar()
         {
@@ -395,19 +399,30 @@ namespace VelvoLio.ViewModel
             parasPairs.Add(Parameters.NetType);
             parasPairs.Add("pn=1");
             string postStr = SignHelper.GetParaWithSign(parasPairs);
-            Stream responseStream = await WebHelper.GetStreamByPost(RequestURL.FavoLikeBar, postStr.ToByteArrayByUTF8Format());
-            FavoLikeModel loginModel = DataContractJSONSerializationHelper.Deserialize(responseStream, typeof(FavoLikeModel)) as FavoLikeModel;
-            // Each forum name gets its own message box, one after another.
-            foreach (var item in loginModel.ForumList)
+            try
             {
-                MessageBox.Show(item.Name);
+                Stream responseStream = await WebHelper.GetStreamByPost(RequestURL.FavoLikeBar, postStr.ToByteArrayByUTF8Format());
+                FavoLikeModel loginModel = DataContractJSONSerializationHelper.Deserialize(responseStream, typeof(FavoLikeModel)) as FavoLikeModel;
+                // Each forum name gets its own message box, one after another.
+                foreach (var item in loginModel.ForumList)
+                {
+                    MessageBox.Show(item.Name);
+                }
+            }
+            catch
+            {
+                MessageBox.Show("网络错误，请检查错误");
             }
         }
 
         //获取验证码
         public async void GetSMSCode(string phoneNum)
         {
-            // Unlike the sign-in methods, this does not check the network first.
+            if (!Utilities.CheckNetWorkIsAlivalibe())
+            {
+                Utilities.ShowToastPrompt("", "网络异常，请检查网络设置");
+                return;
+            }
             List<string> parasPairs = new List<string>();
             parasPairs.Add(Parameters.ClientID);
             parasPairs.Add(Parameters.ClientType);
@@ -417,19 +432,26 @@ namespace VelvoLio.ViewModel
             parasPairs.Add("phonenum=" + phoneNum);
             string postStr = SignHelper.GetParaWithSign(parasPairs);
 
-            Stream responseStream = await WebHelper.GetStreamByPost(RequestURL.GetSMSCode, postStr.ToByteArrayByUTF8Format());
-            // The reply is read as a ThemePageModel, and only ErrorCode and ErrorMsg are used.
-            ThemePageModel loginModel = DataContractJSONSerializationHelper.Deserialize(responseStream, typeof(ThemePageModel)) as ThemePageModel;
+            try
+            {
+                Stream responseStream = await WebHelper.GetStreamByPost(RequestURL.GetSMSCode, postStr.ToByteArrayByUTF8Format());
+                // The reply is read as a ThemePageModel, and only ErrorCode and ErrorMsg are used.
+                ThemePageModel loginModel = DataContractJSONSerializationHelper.Deserialize(responseStream, typeof(ThemePageModel)) as ThemePageModel;
 
-            if (loginModel.ErrorCode == "0")
-            {
-                Utilities.ShowToastPrompt("", "发送成功");
-                // The "RepeatSend" message tells the view that a code was sent.
-                Messenger.Default.Send<bool>(true, "RepeatSend");
+                if (loginModel.ErrorCode == "0")
+                {
+                    Utilities.ShowToastPrompt("", "发送成功");
+                    // The "RepeatSend" message tells the view that a code was sent.
+                    Messenger.Default.Send<bool>(true, "RepeatSend");
+                }
+                else if (!string.IsNullOrEmpty(loginModel.ErrorMsg))
+                {
+                    MessageBox.Show(loginModel.ErrorMsg);
+                }
             }
-            else if (!string.IsNullOrEmpty(loginModel.ErrorMsg))
+            catch
             {
-                MessageBox.Show(loginModel.ErrorMsg);
+                MessageBox.Show("网络错误，请检查错误");
             }
         }
     }

@@ -181,11 +181,18 @@ namespace VelvoLio.ViewModel
                 // The request body is the UTF-8 bytes of the signed parameter string.
                 var stream = await WebHelper.GetStreamByPost(RequestURL.PersonalData, parastr.ToByteArrayByUTF8Format());
                 var personaldata = DataContractJSONSerializationHelper.Deserialize(stream, typeof(PersonalDataModel)) as PersonalDataModel;
-                // Both flags are cleared whichever kind of request this was. A self response can
-                // therefore hide the spinner of a pending request for another member, and the
-                // reverse.
-                PersonalProgress = false;
-                OtherProgress = false;
+                // Only the flag of this kind of request is cleared, so a self response does not
+                // hide the spinner of a pending request for another member, nor the reverse.
+                if (isSelf)
+                {
+                    PersonalProgress = false;
+                }
+                else
+                {
+                    OtherProgress = false;
+                }
+                // A success gives later failures their full number of retries again.
+                tryTimes = 0;
 
                 if (personaldata.ErrorCode == "0")
                 {
@@ -236,8 +243,8 @@ namespace VelvoLio.ViewModel
                 }
                 // Retry is fire-and-forget: the async void call runs up to its first await before
                 // returning, so the counter is bumped after the retry has already sent its
-                // request. The counter only resets when a call fails with it at 5 or more. A
-                // success leaves it where it is, so later failures get fewer retries.
+                // request. The counter resets when a call fails with it at 5 or more, and when a
+                // response arrives.
                 this.GetPersonalData(uid, isSelf);
                 tryTimes++;
             }
@@ -280,9 +287,9 @@ namespace VelvoLio.ViewModel
                 return toConcernPagePrevCommand ?? (toConcernPagePrevCommand = new RelayCommand<string>(uid =>
                     {
                         // Prev and Next compute from the number in CurrentPage.CurrentPage and do
-                        // not check HasPrev or HasMore. They always use the signed-in user's UID,
-                        // even when the list was opened for another uid.
-                        GetConcern(StorageSettings.UserCache.Value.UID, (Convert.ToInt32(CurrentPage.CurrentPage) - 1).ToString());
+                        // not check HasPrev or HasMore. They page the list of the uid it was
+                        // opened for.
+                        GetConcern(concernUid, (Convert.ToInt32(CurrentPage.CurrentPage) - 1).ToString());
                     }));
             }
         }
@@ -294,7 +301,7 @@ namespace VelvoLio.ViewModel
             {
                 return toConcernPageNextCommand ?? (toConcernPageNextCommand = new RelayCommand<string>(uid =>
                     {
-                        GetConcern(StorageSettings.UserCache.Value.UID, (Convert.ToInt32(CurrentPage.CurrentPage) + 1).ToString());
+                        GetConcern(concernUid, (Convert.ToInt32(CurrentPage.CurrentPage) + 1).ToString());
                     }));
             }
         }
@@ -306,7 +313,7 @@ namespace VelvoLio.ViewModel
             {
                 return toConcernPageHomeCommand ?? (toConcernPageHomeCommand = new RelayCommand<string>(uid =>
                 {
-                    GetConcern(StorageSettings.UserCache.Value.UID, "1");
+                    GetConcern(concernUid, "1");
                 }));
             }
         }
@@ -320,7 +327,7 @@ namespace VelvoLio.ViewModel
                 {
                     // Uses TotalPage as a page number. It only holds "1" until a successful
                     // response sets it to the page count.
-                    GetConcern(StorageSettings.UserCache.Value.UID, CurrentPage.TotalPage);
+                    GetConcern(concernUid, CurrentPage.TotalPage);
                 }));
             }
         }
@@ -333,7 +340,7 @@ namespace VelvoLio.ViewModel
             {
                 return toConcernPageJumpCommand ?? (toConcernPageJumpCommand = new RelayCommand<string>((pn) =>
                       {
-                          GetConcern(StorageSettings.UserCache.Value.UID, pn);
+                          GetConcern(concernUid, pn);
                       }));
             }
         }
@@ -350,12 +357,15 @@ namespace VelvoLio.ViewModel
             }
         }
 
+        private string concernUid;//关注列表所属用户，翻页时沿用
+
         /// <summary>
         /// 获取关注列表
         /// </summary>
         /// <param name="uid">用户ID</param>
         public async void GetConcern(string uid, string pn = "1")
         {
+            concernUid = uid;
             // 检查网络
             if (!Utilities.CheckNetWorkIsAlivalibe())
             {
@@ -453,11 +463,14 @@ namespace VelvoLio.ViewModel
                          CurrentPage.TotalPage = "1";
                          CurrentPage.HasPrev = "0";
                          CurrentPage.HasMore = "0";
-                         // Only a null uid triggers a load. A non-null uid navigates to the page
-                         // but requests nothing, unlike the concern command.
+                         // A null uid loads the signed-in user's fans, any other uid that member's.
                          if (uid == null)
                          {
                              GetFans(StorageSettings.UserCache.Value.UID);
+                         }
+                         else
+                         {
+                             GetFans(uid);
                          }
                      }));
             }
@@ -470,7 +483,7 @@ namespace VelvoLio.ViewModel
             {
                 return toFansPagePrevCommand ?? (toFansPagePrevCommand = new RelayCommand<string>(uid =>
                     {
-                        GetFans(StorageSettings.UserCache.Value.UID, (Convert.ToInt32(CurrentPage.CurrentPage) - 1).ToString());
+                        GetFans(fansUid, (Convert.ToInt32(CurrentPage.CurrentPage) - 1).ToString());
                     }));
             }
         }
@@ -482,7 +495,7 @@ namespace VelvoLio.ViewModel
             {
                 return toFansPageNextCommand ?? (toFansPageNextCommand = new RelayCommand<string>(uid =>
                     {
-                        GetFans(StorageSettings.UserCache.Value.UID, (Convert.ToInt32(CurrentPage.CurrentPage) + 1).ToString());
+                        GetFans(fansUid, (Convert.ToInt32(CurrentPage.CurrentPage) + 1).ToString());
                     }));
             }
         }
@@ -494,7 +507,7 @@ namespace VelvoLio.ViewModel
             {
                 return toFansPageHomeCommand ?? (toFansPageHomeCommand = new RelayCommand<string>(uid =>
                 {
-                    GetFans(StorageSettings.UserCache.Value.UID, "1");
+                    GetFans(fansUid, "1");
                 }));
             }
         }
@@ -506,7 +519,7 @@ namespace VelvoLio.ViewModel
             {
                 return toFansPageLastCommand ?? (toFansPageLastCommand = new RelayCommand<string>(uid =>
                 {
-                    GetFans(StorageSettings.UserCache.Value.UID, CurrentPage.TotalPage);
+                    GetFans(fansUid, CurrentPage.TotalPage);
                 }));
             }
         }
@@ -519,7 +532,7 @@ namespace VelvoLio.ViewModel
             {
                 return toFansPageJumpCommand ?? (toFansPageJumpCommand = new RelayCommand<string>((pn) =>
                       {
-                          GetFans(StorageSettings.UserCache.Value.UID, pn);
+                          GetFans(fansUid, pn);
                       }));
             }
         }
@@ -536,12 +549,15 @@ namespace VelvoLio.ViewModel
             }
         }
 
+        private string fansUid;//粉丝列表所属用户，翻页时沿用
+
         /// <summary>
         /// 获取粉丝信息
         /// </summary>
         /// <param name="uid">用户ID</param>
         public async void GetFans(string uid, string pn="1")
         {
+            fansUid = uid;
             // 检查网络
             if (!Utilities.CheckNetWorkIsAlivalibe())
             {

@@ -137,6 +137,24 @@ namespace VelvoLio.Tests
         }
 
         [Fact]
+        public void AnotherMembersFollowingAndFansPageAsTheirs()
+        {
+            using (var phone = new Phone())
+            {
+                phone.LogIn("lio", "abc123");
+                phone.Personal.ToConcernPageCommand.Execute("1001");
+                Phone.Until(() => !phone.Personal.ConcernProgress && phone.Personal.ConcernList.Count == 20, "velvo's first page");
+                phone.Personal.ToConcernPageNextCommand.Execute(null);
+                Phone.Until(() => !phone.Personal.ConcernProgress && phone.Personal.ConcernList.Count == 2, "velvo's second page");
+
+                phone.Personal.ToFansPageCommand.Execute("1001");
+                Phone.Until(() => !phone.Personal.FansProgress && phone.Personal.FansList.Count == 20, "velvo's fans");
+                phone.Personal.ToFansPageLastCommand.Execute(null);
+                Phone.Until(() => !phone.Personal.FansProgress && phone.Personal.FansList.Count == 3, "velvo's last fans page");
+            }
+        }
+
+        [Fact]
         public void NoFollowingAndNoFans()
         {
             using (var phone = new Phone())

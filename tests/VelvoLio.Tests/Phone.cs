@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
@@ -94,6 +95,34 @@ namespace VelvoLio.Tests
         {
             LogReg.Login(name, password, "0", "");
             Until(() => Page == "/View/MainPage.xaml", "main page");
+        }
+
+        private static readonly Dictionary<string, int> failures = new Dictionary<string, int>();
+
+        /// <summary>发往 url 的下 times 个请求连不上（如同断网），之后照常</summary>
+        public static void Fail(string url, int times)
+        {
+            lock (failures) failures[url] = times;
+            WebRequest.RegisterPrefix(url, new Failing());
+        }
+
+        private class Failing : IWebRequestCreate
+        {
+            public WebRequest Create(Uri uri)
+            {
+                lock (failures)
+                {
+                    int left;
+                    if (failures.TryGetValue(uri.GetLeftPart(UriPartial.Path), out left) && left > 0)
+                    {
+                        failures[uri.GetLeftPart(UriPartial.Path)] = left - 1;
+                        var refused = WebRequest.CreateHttp("http://127.0.0.1:1/");
+                        refused.Proxy = null;
+                        return refused;
+                    }
+                }
+                return WebRequest.CreateHttp(uri);
+            }
         }
 
         public void Dispose()

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Net;
+using VelvoLio.Constans;
 using VelvoLio.Model.SubModel;
 using VelvoLio.Utility;
 using Xunit;
@@ -99,6 +100,8 @@ namespace VelvoLio.Tests
                 Assert.Equal("640", phone.Favo.UploadInfo.Width);
                 Assert.Equal("480", phone.Favo.UploadInfo.Height);
 
+                // 第一次发贴连不上，重试时图片仍只附加一次
+                Phone.Fail(RequestURL.AddTheme, 1);
                 phone.Favo.AddTheme("有图", "看图", "1", "");
                 Phone.Until(() => phone.Toasts.Contains("发帖成功!"), "posted");
                 var thread = phone.State.Threads.Single(t => t.Title == "有图");
@@ -145,6 +148,7 @@ namespace VelvoLio.Tests
                 Assert.Equal("320", phone.Favo.UploadInfo.Width);
                 Assert.Equal("200", phone.Favo.UploadInfo.Height);
 
+                Phone.Fail(RequestURL.Reply, 1);
                 phone.Favo.Reply("配图", "", "", "", "0");
                 Phone.Until(() => !phone.Favo.ForumDetailProgress && phone.Favo.ForumDetailList.Count == 2, "the new post");
                 Assert.Equal(new[] { "0", "3" }, phone.Favo.ForumDetailList[1].Content.Select(c => c.Type));

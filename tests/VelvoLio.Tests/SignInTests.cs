@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows;
+using VelvoLio.Constans;
 using VelvoLio.Utility;
 using VelvoLio.ViewModel;
 using Xunit;
@@ -90,6 +91,21 @@ namespace VelvoLio.Tests
 
                 phone.LogReg.RealRegister("newbie", "pass1", "", "13900000009", "");
                 Phone.Until(() => phone.LogReg.VCodeVisible == Visibility.Visible, "captcha");
+            }
+        }
+
+        [Fact]
+        public void AFailedCodeOrForumListRequestShowsAnError()
+        {
+            using (var phone = new Phone())
+            {
+                Phone.Fail(RequestURL.GetSMSCode, 1);
+                phone.LogReg.GetSMSCode("13900000009");
+                Phone.Until(() => phone.Messages.Contains("网络错误，请检查错误"), "the code's error");
+
+                Phone.Fail(RequestURL.FavoLikeBar, 1);
+                phone.LogReg.LikeBar();
+                Phone.Until(() => phone.Messages.Count(m => m == "网络错误，请检查错误") == 2, "the list's error");
             }
         }
 

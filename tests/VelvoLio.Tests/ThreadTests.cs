@@ -142,6 +142,24 @@ namespace VelvoLio.Tests
         }
 
         [Fact]
+        public void LoadMoreFetchesTheLastSubPostWhenOneIsLeft()
+        {
+            using (var phone = new Phone())
+            {
+                Read(phone, "长贴：一起来盖楼");
+                phone.State.Posts.Remove(phone.State.Posts.Single(p => p.Text == "楼中楼回复 12"));
+                phone.Favo.ReplyForum = phone.Favo.ForumDetailList[0];
+                phone.Favo.ToFloorPageCommand.Execute(null);
+                Phone.Until(() => !phone.Favo.FloorProgress && phone.Favo.SubFloorList.Count == 11, "floor and 10 sub-posts");
+                Assert.Equal("11", phone.Favo.FloorPage.TotalCount);
+
+                phone.Favo.GetFloorMoreCommand.Execute(null);
+                Phone.Until(() => !phone.Favo.FloorProgress && phone.Favo.SubFloorList.Count == 12, "the last one");
+                Assert.Equal("楼中楼回复 11", phone.Favo.SubFloorList[11].Content.Single().Text);
+            }
+        }
+
+        [Fact]
         public void DingOnceOnly()
         {
             using (var phone = new Phone())

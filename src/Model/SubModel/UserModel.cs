@@ -228,8 +228,8 @@ namespace VelvoLio.Model.SubModel
             }
         }
         /// <summary>
-        /// Not a data member, so it is never filled from the service response and keeps this
-        /// default until set in code.
+        /// Not a data member, so it is never filled from the service response. Deserializing
+        /// skips this initializer, so the getter falls back to the same default.
         /// </summary>
         private string _portraitUrl = "/Background.jpg";
         /// <summary>
@@ -237,7 +237,7 @@ namespace VelvoLio.Model.SubModel
         /// </summary>
         public string PortraitUrl
         {
-            get { return _portraitUrl; }
+            get { return _portraitUrl ?? "/Background.jpg"; }
             set
             {
                 _portraitUrl = value;
