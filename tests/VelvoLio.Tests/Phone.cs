@@ -110,12 +110,13 @@ namespace VelvoLio.Tests
         {
             public WebRequest Create(Uri uri)
             {
+                string url = uri.GetLeftPart(UriPartial.Path);
                 lock (failures)
                 {
                     int left;
-                    if (failures.TryGetValue(uri.GetLeftPart(UriPartial.Path), out left) && left > 0)
+                    if (failures.TryGetValue(url, out left) && left > 0)
                     {
-                        failures[uri.GetLeftPart(UriPartial.Path)] = left - 1;
+                        failures[url] = left - 1;
                         var refused = WebRequest.CreateHttp("http://127.0.0.1:1/");
                         refused.Proxy = null;
                         return refused;
