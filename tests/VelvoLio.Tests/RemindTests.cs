@@ -113,8 +113,9 @@ namespace VelvoLio.Tests
             using (var phone = new Phone())
             {
                 phone.LogIn("velvo", "123456");
+                var noBar = phone.Listen("NoBar");
                 phone.Favo.GetFavoLikeBar("1");
-                Phone.Until(() => StorageSettings.FavLikeBar.Value.ContainsKey("1001"), "cache");
+                Phone.Until(() => noBar() == false, "cache");
 
                 // Set 页的开关与选择器
                 StorageSettings.PhotoDisplay.Value = false;

@@ -83,8 +83,9 @@ namespace VelvoLio.Tests
         {
             using (var phone = new Phone())
             {
+                var smsCode = phone.Listen("SmsCode");
                 phone.LogReg.RealRegister("newbie", "pass1", "", "13900000009", "");
-                Phone.Until(() => phone.State.SmsCodes.ContainsKey("13900000009"), "sms");
+                Phone.Until(() => smsCode() == true, "sms");
                 phone.LogReg.RealRegister("newbie", "pass1", "000000", "13900000009", "");
                 Phone.Until(() => phone.Messages.Contains("短信验证码错误"), "wrong code");
                 Assert.Null(phone.State.UserByName("newbie"));
