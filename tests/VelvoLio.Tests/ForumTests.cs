@@ -211,8 +211,8 @@ namespace VelvoLio.Tests
             using (var phone = new Phone())
             {
                 phone.LogIn("velvo", "123456");
-                phone.Favo.GetHot();
-                Phone.Until(() => phone.Favo.HotList.Count > 0, "hot list");
+                var hotLoad = phone.Favo.GetHot();
+                Phone.Until(() => hotLoad.IsCompleted, "hot list");
                 var first = phone.Favo.HotList[0];
                 Assert.Equal("长贴：一起来盖楼", first.Title);
                 Assert.Equal(phone.State.Threads.Single(t => t.Title == first.Title).Id, first.FId);

@@ -40,8 +40,9 @@ namespace VelvoLio.Tests
         private static void OpenReplyPage(Phone phone, string title)
         {
             phone.LogIn("velvo", "123456");
+            var loaded = phone.Listen("ForumDetailTop");
             phone.Favo.ToForumDetailPageCommand.Execute(new ThreadListModel { Id = phone.State.Threads.Single(t => t.Title == title).Id, Title = title });
-            Phone.Until(() => !phone.Favo.ForumDetailProgress && phone.Favo.ForumDetailList.Count > 0, "posts");
+            Phone.Until(() => loaded() == true, "posts");
             phone.Favo.ReplyForum = new PostListModel();
             GlobalNavigationService.SafelyNavigateTo("/View/ReplyPage.xaml");
         }

@@ -16,8 +16,9 @@ namespace VelvoLio.Tests
 
         private static void Open(Phone phone, string id)
         {
+            var loaded = phone.Listen("ForumDetailTop");
             phone.Favo.ToForumDetailPageCommand.Execute(new ThreadListModel { Id = id, Title = "" });
-            Phone.Until(() => !phone.Favo.ForumDetailProgress && phone.Favo.ForumDetailList.Count > 0 && phone.Favo.ThemeId == id, "posts");
+            Phone.Until(() => loaded() == true && phone.Favo.ThemeId == id, "posts");
         }
 
         private static string[] Floors(Phone phone)
@@ -35,8 +36,9 @@ namespace VelvoLio.Tests
                 Phone.Until(() => !phone.Favo.ThemeProgress && phone.Favo.ThemeList.Count == 20, "thread list");
                 phone.Favo.GetThemeListNextCommand.Execute(null);
                 Phone.Until(() => !phone.Favo.ThemeProgress && phone.Favo.ThemeList.Count == 3, "page 2");
+                var loaded = phone.Listen("ForumDetailTop");
                 phone.Favo.ToForumDetailPageCommand.Execute(phone.Favo.ThemeList.Single(t => t.Title == "长贴：一起来盖楼"));
-                Phone.Until(() => !phone.Favo.ForumDetailProgress && phone.Favo.ForumDetailList.Count > 0, "posts");
+                Phone.Until(() => loaded() == true, "posts");
                 Assert.Equal("/View/ForumDetailPage.xaml?Title=" + WebUtility.UrlEncode("长贴：一起来盖楼"), phone.Page);
                 Assert.Equal(Enumerable.Range(1, 30).Select(i => i.ToString()), Floors(phone));
                 Assert.Equal("64", phone.Favo.ReplyNum);
@@ -109,8 +111,8 @@ namespace VelvoLio.Tests
             using (var phone = new Phone())
             {
                 phone.LogIn("velvo", "123456");
-                phone.Favo.GetHot();
-                Phone.Until(() => phone.Favo.HotList.Count > 0, "hot list");
+                var hotLoad = phone.Favo.GetHot();
+                Phone.Until(() => hotLoad.IsCompleted, "hot list");
                 var hot = phone.Favo.HotList.First(h => h.Title == "省电小技巧");
                 phone.Favo.ToHotForumDetailPageCommand.Execute(hot);
                 Phone.Until(() => !phone.Favo.ForumDetailProgress && phone.Favo.ForumDetailList.Count == 1, "posts");
