@@ -34,7 +34,7 @@ namespace VelvoLio.Utility
         /// <summary>
         /// 生成带签名的表单：para 已编码，原样作为表单；签名按 orderarray 中的原始值计算
         /// </summary>
-        public static string GetParaWithSign1(List<string> para, List<string> orderarray)
+        public static string GetParaWithSign(List<string> para, List<string> orderarray)
         {
             return string.Join("&", para) + "&sign=" + GetSign(orderarray);
         }

@@ -988,7 +988,7 @@ namespace VelvoLio.ViewModel
             orderarray.Add(Parameters.IMEI);
             orderarray.Add("anonymous=" + anonymous);
             // orderarray repeats the para entries in the same order, but with content, title and
-            // kw left unencoded. Both lists go to GetParaWithSign1. Any new key must be added at
+            // kw left unencoded. Both lists go to GetParaWithSign. Any new key must be added at
             // the matching position in both lists, or the two will disagree.
             orderarray.Add("content=" + content);
             orderarray.Add("fid=" + CurrentForum.Id);
@@ -998,7 +998,7 @@ namespace VelvoLio.ViewModel
             orderarray.Add("title=" + title);
             orderarray.Add("vcode=" + vcode);
             orderarray.Add("vcode_md5=" + vCodeMD5);
-            string PostStr = SignHelper.GetParaWithSign1(para, orderarray);
+            string PostStr = SignHelper.GetParaWithSign(para, orderarray);
             try
             {
                 Stream stream = await WebHelper.GetStreamByPost(RequestURL.AddTheme, PostStr.ToByteArrayByUTF8Format());
@@ -1226,7 +1226,7 @@ namespace VelvoLio.ViewModel
             orderarray.Add("tid=" + ThemeId);
             orderarray.Add("vcode=" + vCode);
             orderarray.Add("vcode_md5=" + vCodeMD5);
-            string PostStr = SignHelper.GetParaWithSign1(para, orderarray);
+            string PostStr = SignHelper.GetParaWithSign(para, orderarray);
             try
             {
                 //增加vCodeMD5参数
@@ -1792,7 +1792,7 @@ namespace VelvoLio.ViewModel
             orderarray.Add(Parameters.NetType);
             orderarray.Add("pn=" + pn);
 
-            string PostStr = SignHelper.GetParaWithSign1(para, orderarray);
+            string PostStr = SignHelper.GetParaWithSign(para, orderarray);
 
             try
             {

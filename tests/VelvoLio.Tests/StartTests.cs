@@ -27,10 +27,10 @@ namespace VelvoLio.Tests
         }
 
         [Fact]
-        public void Sign1SendsParaAsItStandsAndSignsOrderArray()
+        public void SignOfTwoListsSendsParaAsItStandsAndSignsOrderArray()
         {
             // 期望值由 md5sum 算出：a=1kw=吧YOUR_SIGN_KEY
-            var body = SignHelper.GetParaWithSign1(new List<string> { "kw=%E5%90%A7", "a=1" }, new List<string> { "kw=吧", "a=1" });
+            var body = SignHelper.GetParaWithSign(new List<string> { "kw=%E5%90%A7", "a=1" }, new List<string> { "kw=吧", "a=1" });
             Assert.Equal("kw=%E5%90%A7&a=1&sign=8BC8D73F76563DDAEC6F6CB9A1A6CEF5", body);
         }
     }
