@@ -1057,29 +1057,29 @@ namespace VelvoLio.ViewModel
                     // This runs only when the response would not deserialize as AddThemeModel.
                     // Codes 5 and 6 do nothing in this shape, so no code prompt appears on this
                     // path.
-                    AddThemeModel1 addThemeModel1 = DataContractJSONSerializationHelper.Deserialize(stream, typeof(AddThemeModel1)) as AddThemeModel1;
+                    AddThemeInfoArrayModel addThemeInfoArrayModel = DataContractJSONSerializationHelper.Deserialize(stream, typeof(AddThemeInfoArrayModel)) as AddThemeInfoArrayModel;
                     PublishProgress = false;
-                    if (addThemeModel1.ErrorCode == "0")
+                    if (addThemeInfoArrayModel.ErrorCode == "0")
                     {
                         Utilities.ShowToastPrompt("", "发帖成功!");
                         GlobalNavigationService.SafelyBack();
                     }
-                    else if (addThemeModel1.ErrorCode == "11")
+                    else if (addThemeInfoArrayModel.ErrorCode == "11")
                     {
                         MessageBox.Show("重复发帖");
                     }
-                    else if (addThemeModel1.ErrorCode == "5" || addThemeModel1.ErrorCode == "6")
+                    else if (addThemeInfoArrayModel.ErrorCode == "5" || addThemeInfoArrayModel.ErrorCode == "6")
                     {
                     }
-                    else if (addThemeModel1.ErrorCode == "1")
+                    else if (addThemeInfoArrayModel.ErrorCode == "1")
                     {
                         MessageBox.Show("用户未登录或登录已过期");
                         StorageSettings.UserCache.Value.BDUSS = "";
                         GlobalNavigationService.SafylyToLogRegPage();
                     }
-                    else if (!String.IsNullOrEmpty(addThemeModel1.ErrorMsg))
+                    else if (!String.IsNullOrEmpty(addThemeInfoArrayModel.ErrorMsg))
                     {
-                        MessageBox.Show(addThemeModel1.ErrorMsg);
+                        MessageBox.Show(addThemeInfoArrayModel.ErrorMsg);
                     }
                 }
             }
@@ -1334,13 +1334,13 @@ namespace VelvoLio.ViewModel
                 }
                 catch (Exception)
                 {
-                    AddThemeModel1 addThemeModel1 = DataContractJSONSerializationHelper.Deserialize(stream, typeof(AddThemeModel1)) as AddThemeModel1;
+                    AddThemeInfoArrayModel addThemeInfoArrayModel = DataContractJSONSerializationHelper.Deserialize(stream, typeof(AddThemeInfoArrayModel)) as AddThemeInfoArrayModel;
 
                     FloorProgress = false;
                     PublishProgress = false;
                     IsReplyBusy = false;
 
-                    if (addThemeModel1.ErrorCode == "0")
+                    if (addThemeInfoArrayModel.ErrorCode == "0")
                     {
                         Utilities.ShowToastPrompt("", "回复成功");
                         Thread.Sleep(1000);
@@ -1362,22 +1362,22 @@ namespace VelvoLio.ViewModel
                             GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<bool>(true, "FloorReplySuccess");
                         }
                     }
-                    else if (addThemeModel1.ErrorCode == "11")
+                    else if (addThemeInfoArrayModel.ErrorCode == "11")
                     {
                         MessageBox.Show("重复发帖");
                     }
-                    else if (addThemeModel1.ErrorCode == "5" || addThemeModel1.ErrorCode == "6")
+                    else if (addThemeInfoArrayModel.ErrorCode == "5" || addThemeInfoArrayModel.ErrorCode == "6")
                     {
                     }
-                    else if (addThemeModel1.ErrorCode == "1")
+                    else if (addThemeInfoArrayModel.ErrorCode == "1")
                     {
                         MessageBox.Show("用户未登录或登录已过期");
                         StorageSettings.UserCache.Value.BDUSS = "";
                         GlobalNavigationService.SafylyToLogRegPage();
                     }
-                    else if (!String.IsNullOrEmpty(addThemeModel1.ErrorMsg))
+                    else if (!String.IsNullOrEmpty(addThemeInfoArrayModel.ErrorMsg))
                     {
-                        MessageBox.Show(addThemeModel1.ErrorMsg);
+                        MessageBox.Show(addThemeInfoArrayModel.ErrorMsg);
                     }
                 }
             }

@@ -7,7 +7,7 @@ namespace VelvoLio.Model
     /// 添加到贴吧列表后返回模型，方便泛型拷贝方法
     /// </summary>
     [DataContract]
-    public class AddThemeModel1 : BaseModel
+    public class AddThemeInfoArrayModel : BaseModel
     {
         /// <summary>
         /// An array here, unlike the single info object in the upload model.
