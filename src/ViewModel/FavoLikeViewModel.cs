@@ -1442,9 +1442,9 @@ namespace VelvoLio.ViewModel
             {
                 Stream stream = await WebHelper.GetStreamByPost(RequestURL.Like, PostStr.ToByteArrayByUTF8Format());
 
-                LikeModel forumDetailModel = DataContractJSONSerializationHelper.Deserialize(stream, typeof(LikeModel)) as LikeModel;
+                LikeModel likeModel = DataContractJSONSerializationHelper.Deserialize(stream, typeof(LikeModel)) as LikeModel;
                 ThemeProgress = false;
-                if (forumDetailModel.ErrorCode == "0")
+                if (likeModel.ErrorCode == "0")
                 {
                     // The liked flag is updated here right away. The forum list is then reloaded
                     // to reflect the change.
@@ -1453,22 +1453,22 @@ namespace VelvoLio.ViewModel
                     Utilities.ShowToastPrompt("", "喜欢该吧成功");
                     GetFavoLikeBar("1");
                 }
-                else if (forumDetailModel.ErrorCode == "22")
+                else if (likeModel.ErrorCode == "22")
                 {
-                    MessageBox.Show(forumDetailModel.ErrorMsg);
+                    MessageBox.Show(likeModel.ErrorMsg);
                 }
-                else if (forumDetailModel.ErrorCode == "11")
+                else if (likeModel.ErrorCode == "11")
                 {
                 }
-                else if (forumDetailModel.ErrorCode == "1")
+                else if (likeModel.ErrorCode == "1")
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
                     GlobalNavigationService.SafylyToLogRegPage();
                 }
-                else if (!String.IsNullOrEmpty(forumDetailModel.ErrorMsg))
+                else if (!String.IsNullOrEmpty(likeModel.ErrorMsg))
                 {
-                    MessageBox.Show(forumDetailModel.ErrorMsg);
+                    MessageBox.Show(likeModel.ErrorMsg);
                 }
             }
             catch (Exception exp)
@@ -1513,31 +1513,31 @@ namespace VelvoLio.ViewModel
             {
                 Stream stream = await WebHelper.GetStreamByPost(RequestURL.UnLike, PostStr.ToByteArrayByUTF8Format());
 
-                LikeModel forumDetailModel = DataContractJSONSerializationHelper.Deserialize(stream, typeof(LikeModel)) as LikeModel;
+                LikeModel likeModel = DataContractJSONSerializationHelper.Deserialize(stream, typeof(LikeModel)) as LikeModel;
                 ThemeProgress = false;
-                if (forumDetailModel.ErrorCode == "0")
+                if (likeModel.ErrorCode == "0")
                 {
                     CurrentForum.IsLike = "0";
                     Messenger.Default.Send<bool>(false, "IsLikeBar");
                     Utilities.ShowToastPrompt("", "取消喜欢该吧成功");
                     GetFavoLikeBar("1");
                 }
-                else if (forumDetailModel.ErrorCode == "23")
+                else if (likeModel.ErrorCode == "23")
                 {
-                    MessageBox.Show(forumDetailModel.ErrorMsg);
+                    MessageBox.Show(likeModel.ErrorMsg);
                 }
-                else if (forumDetailModel.ErrorCode == "11")
+                else if (likeModel.ErrorCode == "11")
                 {
                 }
-                else if (forumDetailModel.ErrorCode == "1")
+                else if (likeModel.ErrorCode == "1")
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
                     GlobalNavigationService.SafylyToLogRegPage();
                 }
-                else if (!String.IsNullOrEmpty(forumDetailModel.ErrorMsg))
+                else if (!String.IsNullOrEmpty(likeModel.ErrorMsg))
                 {
-                    MessageBox.Show(forumDetailModel.ErrorMsg);
+                    MessageBox.Show(likeModel.ErrorMsg);
                 }
             }
             catch (Exception exp)
@@ -1586,28 +1586,28 @@ namespace VelvoLio.ViewModel
             try
             {
                 Stream stream = await WebHelper.GetStreamByPost(RequestURL.Ding, PostStr.ToByteArrayByUTF8Format());
-                LikeModel forumDetailModel = DataContractJSONSerializationHelper.Deserialize(stream, typeof(LikeModel)) as LikeModel;
-                if (forumDetailModel.ErrorCode == "0")
+                LikeModel likeModel = DataContractJSONSerializationHelper.Deserialize(stream, typeof(LikeModel)) as LikeModel;
+                if (likeModel.ErrorCode == "0")
                 {
                     // Bump sends this forum's id and Tbs from the last thread-list load, together
                     // with the current ThemeId.
                     Messenger.Default.Send<bool>(true, "IsDing");
                 }
-                else if (forumDetailModel.ErrorCode == "14")
+                else if (likeModel.ErrorCode == "14")
                 {
-                    MessageBox.Show(forumDetailModel.ErrorMsg);
+                    MessageBox.Show(likeModel.ErrorMsg);
                     // Code 14 shows the server's message and still marks the thread as bumped.
                     Messenger.Default.Send<bool>(true, "IsDing");
                 }
-                else if (forumDetailModel.ErrorCode == "1")
+                else if (likeModel.ErrorCode == "1")
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
                     GlobalNavigationService.SafylyToLogRegPage();
                 }
-                else if (!String.IsNullOrEmpty(forumDetailModel.ErrorMsg))
+                else if (!String.IsNullOrEmpty(likeModel.ErrorMsg))
                 {
-                    MessageBox.Show(forumDetailModel.ErrorMsg);
+                    MessageBox.Show(likeModel.ErrorMsg);
                 }
             }
             catch (Exception exp)

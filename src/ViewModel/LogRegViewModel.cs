@@ -402,9 +402,9 @@ namespace VelvoLio.ViewModel
             try
             {
                 Stream responseStream = await WebHelper.GetStreamByPost(RequestURL.FavoLikeBar, postStr.ToByteArrayByUTF8Format());
-                FavoLikeModel loginModel = DataContractJSONSerializationHelper.Deserialize(responseStream, typeof(FavoLikeModel)) as FavoLikeModel;
+                FavoLikeModel favoLikeModel = DataContractJSONSerializationHelper.Deserialize(responseStream, typeof(FavoLikeModel)) as FavoLikeModel;
                 // Each forum name gets its own message box, one after another.
-                foreach (var item in loginModel.ForumList)
+                foreach (var item in favoLikeModel.ForumList)
                 {
                     MessageBox.Show(item.Name);
                 }
@@ -436,17 +436,17 @@ namespace VelvoLio.ViewModel
             {
                 Stream responseStream = await WebHelper.GetStreamByPost(RequestURL.GetSMSCode, postStr.ToByteArrayByUTF8Format());
                 // The reply is read as a ThemePageModel, and only ErrorCode and ErrorMsg are used.
-                ThemePageModel loginModel = DataContractJSONSerializationHelper.Deserialize(responseStream, typeof(ThemePageModel)) as ThemePageModel;
+                ThemePageModel smsCodeModel = DataContractJSONSerializationHelper.Deserialize(responseStream, typeof(ThemePageModel)) as ThemePageModel;
 
-                if (loginModel.ErrorCode == "0")
+                if (smsCodeModel.ErrorCode == "0")
                 {
                     Utilities.ShowToastPrompt("", "发送成功");
                     // The "RepeatSend" message tells the view that a code was sent.
                     Messenger.Default.Send<bool>(true, "RepeatSend");
                 }
-                else if (!string.IsNullOrEmpty(loginModel.ErrorMsg))
+                else if (!string.IsNullOrEmpty(smsCodeModel.ErrorMsg))
                 {
-                    MessageBox.Show(loginModel.ErrorMsg);
+                    MessageBox.Show(smsCodeModel.ErrorMsg);
                 }
             }
             catch
