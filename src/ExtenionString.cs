@@ -6,9 +6,7 @@ namespace VelvoLio
     {
         public static byte[] ToByteArrayByUTF8Format(this string str)
         {
-            byte[] result = null;
-            result = Encoding.UTF8.GetBytes(str);
-            return result;
+            return Encoding.UTF8.GetBytes(str);
         }
 
         public static string ToStringByUTF8Format(this byte[] data)

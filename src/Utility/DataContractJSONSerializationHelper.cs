@@ -9,9 +9,8 @@ namespace VelvoLio.Utility
         public static string Serialize(object objForSerialization)
         {
 
-            string strReturnValue = string.Empty;
             if (objForSerialization == null)
-                return strReturnValue;
+                return string.Empty;
             DataContractJsonSerializer jsonSerializer = new DataContractJsonSerializer(objForSerialization.GetType());
             using (MemoryStream memStreamObject = new MemoryStream())
             {

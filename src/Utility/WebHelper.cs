@@ -70,8 +70,7 @@ namespace VelvoLio.Utility
             request.Method = "POST"; //请求方式
             request.Accept = "*/*";//接受
             request.ContentType = "application/x-www-form-urlencoded";//内容类型
-            var gettingStringTask = await request.GetRequestStreamAsync();//以异步方式获取要写入 Internet 资源的 System.IO.Stream。
-            Stream requestStream = gettingStringTask;
+            Stream requestStream = await request.GetRequestStreamAsync();//以异步方式获取要写入 Internet 资源的 System.IO.Stream。
             // The whole data array is sent as the form body, so data must not be null; an empty
             // array sends an empty body.
             requestStream.Write(data, 0, data.Length);//上传数据。要上传的数据先放在 request 的 rquestStream 中，当执行到 rquest.GetResponse() 的话会向服务器发出请求。
@@ -99,17 +98,14 @@ namespace VelvoLio.Utility
         /// <returns></returns>
         public async static Task<Stream> GetStream(string uri)
         {
-            Stream st = null;
             HttpWebRequest request = System.Net.WebRequest.Create(uri) as HttpWebRequest;
             if (request == null)
             {
                 throw new ArgumentException("创建连接失败，请检查网络连接或URL");
             }
-            var task = await request.GetResponseAsync();
-            HttpWebResponse response = task as HttpWebResponse;
+            HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse;
             // The buffered copy is returned open, so the caller owns it and must dispose it.
-            st = Buffer(response);
-            return st;
+            return Buffer(response);
         }
 
         /// <summary>
@@ -129,21 +125,18 @@ namespace VelvoLio.Utility
             request.Method = "POST"; //请求方式
             request.Accept = "*/*";//接受
             request.ContentType = "application/x-www-form-urlencoded";//内容类型
-            var gettingStringTask = await request.GetRequestStreamAsync();//获取请求流
-            Stream requestStream = gettingStringTask;
+            Stream requestStream = await request.GetRequestStreamAsync();//获取请求流
             requestStream.Write(data, 0, data.Length);
             // The body has to be fully written and closed here, before GetResponseAsync sends the
             // request and waits for the reply.
             requestStream.Close();
-            var task = await request.GetResponseAsync();
-            HttpWebResponse response = task as HttpWebResponse;
+            HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse;
             if (response != null)
             {
-                var stream = Buffer(response);
+                st = Buffer(response);
                 // The buffered copy is rewound to its start before it is handed back, so the
                 // caller reads from the first byte.
-                stream.Position = 0;
-                st = stream;
+                st.Position = 0;
             }
             return st;
         }

@@ -844,13 +844,11 @@ namespace VelvoLio.ViewModel
                 tcForFile.Append("\r\n");
                 // The picture goes in the form field "pic" with the fixed file name "file". The
                 // other fields before it carry the session and device values.
-                tcForFile.Append("Content-Disposition: form-data; name=\"" + "pic" + "\";filename=\"" + "file" + "\"");
+                tcForFile.Append("Content-Disposition: form-data; name=\"pic\";filename=\"file\"");
                 tcForFile.Append("\r\n");
                 tcForFile.Append("\r\n");
 
-                string tcForFileBoudMsg = tcForFile.ToString();
-
-                byte[] tcForFileBoud = Encoding.UTF8.GetBytes(tcForFileBoudMsg);
+                byte[] tcForFileBoud = Encoding.UTF8.GetBytes(tcForFile.ToString());
 
                 //后面再写文件流
                 requestStream.Write(tcForFileBoud, 0, tcForFileBoud.Length);
@@ -1990,8 +1988,7 @@ namespace VelvoLio.ViewModel
 
                     foreach (var item in forumDetailModel.PostList)
                     {
-                        DateTime TempTime = ConvertDateTime.GetNoralTime(item.Time);
-                        item.Time = TempTime.ToString("MM-dd HH:mm");
+                        item.Time = ConvertDateTime.GetNoralTime(item.Time).ToString("MM-dd HH:mm");
                         // The author's portrait key is turned into a full image URL in place, so
                         // each post must pass through here only once.
                         item.Author.Portrait = "http://tb.himg.baidu.com/sys/portraitn/item/" + item.Author.Portrait;
@@ -2092,8 +2089,7 @@ namespace VelvoLio.ViewModel
                     // The page info is replaced on every success. Reply and GetFloorMoreCommand
                     // read CurrentPage, PageSize and TotalCount from it.
                     FloorPage = subFloorModel.Page;
-                    DateTime TempTime = ConvertDateTime.GetNoralTime(subFloorModel.Post.Time);
-                    subFloorModel.Post.Time = TempTime.ToString("yy-MM-dd HH:mm");
+                    subFloorModel.Post.Time = ConvertDateTime.GetNoralTime(subFloorModel.Post.Time).ToString("yy-MM-dd HH:mm");
                     subFloorModel.Post.Author.Portrait = Parameters.PhotoUrl + subFloorModel.Post.Author.Portrait;
                     FloorDetail.Author = subFloorModel.Post.Author;
                     FloorDetail.Content = subFloorModel.Post.Content;
@@ -2119,8 +2115,7 @@ namespace VelvoLio.ViewModel
                         {
                             for (int j = size; j < subFloorModel.SubPostList.Length; j++)
                             {
-                                DateTime TempTimej = ConvertDateTime.GetNoralTime(subFloorModel.SubPostList[j].Time);
-                                subFloorModel.SubPostList[j].Time = TempTimej.ToString("yy-MM-dd HH:mm");
+                                subFloorModel.SubPostList[j].Time = ConvertDateTime.GetNoralTime(subFloorModel.SubPostList[j].Time).ToString("yy-MM-dd HH:mm");
                                 SubFloorList.Add(subFloorModel.SubPostList[j]);
                             }
                         }
@@ -2129,8 +2124,7 @@ namespace VelvoLio.ViewModel
                     {
                         foreach (var item in subFloorModel.SubPostList)
                         {
-                            DateTime TempTime1 = ConvertDateTime.GetNoralTime(item.Time);
-                            item.Time = TempTime1.ToString("yy-MM-dd HH:mm");
+                            item.Time = ConvertDateTime.GetNoralTime(item.Time).ToString("yy-MM-dd HH:mm");
                             SubFloorList.Add(item);
                         }
                     }
@@ -2655,8 +2649,7 @@ namespace VelvoLio.ViewModel
                                 item.QuoteContent = item.Title;//忽略title和content的区别
                             }
 
-                            DateTime TempTime = ConvertDateTime.GetNoralTime(item.Time);
-                            item.Time = TempTime.ToString("MM-dd HH:mm");
+                            item.Time = ConvertDateTime.GetNoralTime(item.Time).ToString("MM-dd HH:mm");
                             item.Replyer.Portrait = Parameters.PhotoUrl + item.Replyer.Portrait;
                             ReplyMeList.Add(item);
                         }
@@ -2813,8 +2806,7 @@ namespace VelvoLio.ViewModel
                     {
                         foreach (var item in atMeModel.AtList)
                         {
-                            DateTime TempTime = ConvertDateTime.GetNoralTime(item.Time);
-                            item.Time = TempTime.ToString("MM-dd HH:mm");
+                            item.Time = ConvertDateTime.GetNoralTime(item.Time).ToString("MM-dd HH:mm");
                             item.Replyer.Portrait = Parameters.PhotoUrl + item.Replyer.Portrait;
                             AtMeList.Add(item);
                         }
