@@ -1012,11 +1012,11 @@ namespace VelvoLio.ViewModel
                             GlobalNavigationService.SafelyBack();
                         }
                     }
-                    else if (addThemeModel.ErrorCode == "11")
+                    else if (addThemeModel.ErrorCode == CapiErrno.POST_REPEAT)
                     {
                         MessageBox.Show("重复发帖");
                     }
-                    else if (addThemeModel.ErrorCode == "5")
+                    else if (addThemeModel.ErrorCode == CapiErrno.NEED_VCODE)
                     {
                         // Code 5 means a verification code is required. The picture URL and MD5
                         // are stored before the message is sent, so the page that opens the code
@@ -1025,7 +1025,7 @@ namespace VelvoLio.ViewModel
                         VCodeMD5 = addThemeModel.Info.VCodeMD5;
                         Messenger.Default.Send<bool>(true, "AddThemeNeedVCode");
                     }
-                    else if (addThemeModel.ErrorCode == "6")
+                    else if (addThemeModel.ErrorCode == CapiErrno.VCODE_INPUT_ERROR)
                     {
                         // Code 6 also carries a fresh code, and the server's message is shown
                         // first. The MD5 is stored because the retry must send it with the typed
@@ -1037,7 +1037,7 @@ namespace VelvoLio.ViewModel
                         Messenger.Default.Send<bool>(true, "AddThemeNeedVCode");
 
                     }
-                    else if (addThemeModel.ErrorCode == "1")
+                    else if (addThemeModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                     {
                         // Code 1 is treated as an expired login. The stored credential is emptied
                         // before navigating, so the login page starts from a signed-out state.
@@ -1062,14 +1062,14 @@ namespace VelvoLio.ViewModel
                         Utilities.ShowToastPrompt("", "发帖成功!");
                         GlobalNavigationService.SafelyBack();
                     }
-                    else if (addThemeInfoArrayModel.ErrorCode == "11")
+                    else if (addThemeInfoArrayModel.ErrorCode == CapiErrno.POST_REPEAT)
                     {
                         MessageBox.Show("重复发帖");
                     }
-                    else if (addThemeInfoArrayModel.ErrorCode == "5" || addThemeInfoArrayModel.ErrorCode == "6")
+                    else if (addThemeInfoArrayModel.ErrorCode == CapiErrno.NEED_VCODE || addThemeInfoArrayModel.ErrorCode == CapiErrno.VCODE_INPUT_ERROR)
                     {
                     }
-                    else if (addThemeInfoArrayModel.ErrorCode == "1")
+                    else if (addThemeInfoArrayModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                     {
                         MessageBox.Show("用户未登录或登录已过期");
                         StorageSettings.UserCache.Value.BDUSS = "";
@@ -1131,7 +1131,7 @@ namespace VelvoLio.ViewModel
                 if (addThemeModel.ErrorCode == "0")
                 {
                 }
-                else if (addThemeModel.ErrorCode == "11")
+                else if (addThemeModel.ErrorCode == CapiErrno.POST_REPEAT)
                 {
                 }
 
@@ -1280,11 +1280,11 @@ namespace VelvoLio.ViewModel
                             GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<bool>(true, "FloorReplySuccess");
                         }
                     }
-                    else if (addThemeModel.ErrorCode == "11")
+                    else if (addThemeModel.ErrorCode == CapiErrno.POST_REPEAT)
                     {
                         MessageBox.Show("重复发帖");
                     }
-                    else if (addThemeModel.ErrorCode == "5")
+                    else if (addThemeModel.ErrorCode == CapiErrno.NEED_VCODE)
                     {
                         VCodeUrl = addThemeModel.Info.VCodePicUrl;
                         //需传回前台用于提交
@@ -1302,7 +1302,7 @@ namespace VelvoLio.ViewModel
                             GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<bool>(true, "FloorNeedVCode");
                         }
                     }
-                    else if (addThemeModel.ErrorCode == "6")
+                    else if (addThemeModel.ErrorCode == CapiErrno.VCODE_INPUT_ERROR)
                     {
                         VCodeUrl = addThemeModel.Info.VCodePicUrl;
                         //需传回前台用于提交
@@ -1319,7 +1319,7 @@ namespace VelvoLio.ViewModel
                             GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<bool>(true, "FloorNeedVCode");
                         }
                     }
-                    else if (addThemeModel.ErrorCode == "1")
+                    else if (addThemeModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                     {
                         MessageBox.Show("用户未登录或登录已过期");
                         StorageSettings.UserCache.Value.BDUSS = "";
@@ -1360,14 +1360,14 @@ namespace VelvoLio.ViewModel
                             GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<bool>(true, "FloorReplySuccess");
                         }
                     }
-                    else if (addThemeInfoArrayModel.ErrorCode == "11")
+                    else if (addThemeInfoArrayModel.ErrorCode == CapiErrno.POST_REPEAT)
                     {
                         MessageBox.Show("重复发帖");
                     }
-                    else if (addThemeInfoArrayModel.ErrorCode == "5" || addThemeInfoArrayModel.ErrorCode == "6")
+                    else if (addThemeInfoArrayModel.ErrorCode == CapiErrno.NEED_VCODE || addThemeInfoArrayModel.ErrorCode == CapiErrno.VCODE_INPUT_ERROR)
                     {
                     }
-                    else if (addThemeInfoArrayModel.ErrorCode == "1")
+                    else if (addThemeInfoArrayModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                     {
                         MessageBox.Show("用户未登录或登录已过期");
                         StorageSettings.UserCache.Value.BDUSS = "";
@@ -1451,14 +1451,14 @@ namespace VelvoLio.ViewModel
                     Utilities.ShowToastPrompt("", "喜欢该吧成功");
                     GetFavoLikeBar("1");
                 }
-                else if (likeModel.ErrorCode == "22")
+                else if (likeModel.ErrorCode == CapiErrno.USER_HAS_LIKE_FORUM)
                 {
                     MessageBox.Show(likeModel.ErrorMsg);
                 }
-                else if (likeModel.ErrorCode == "11")
+                else if (likeModel.ErrorCode == CapiErrno.POST_REPEAT)
                 {
                 }
-                else if (likeModel.ErrorCode == "1")
+                else if (likeModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -1520,14 +1520,14 @@ namespace VelvoLio.ViewModel
                     Utilities.ShowToastPrompt("", "取消喜欢该吧成功");
                     GetFavoLikeBar("1");
                 }
-                else if (likeModel.ErrorCode == "23")
+                else if (likeModel.ErrorCode == CapiErrno.USER_HASNOT_LIKE_FORUM)
                 {
                     MessageBox.Show(likeModel.ErrorMsg);
                 }
-                else if (likeModel.ErrorCode == "11")
+                else if (likeModel.ErrorCode == CapiErrno.POST_REPEAT)
                 {
                 }
-                else if (likeModel.ErrorCode == "1")
+                else if (likeModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -1591,13 +1591,13 @@ namespace VelvoLio.ViewModel
                     // with the current ThemeId.
                     Messenger.Default.Send<bool>(true, "IsDing");
                 }
-                else if (likeModel.ErrorCode == "14")
+                else if (likeModel.ErrorCode == CapiErrno.HAS_COMMENTED)
                 {
                     MessageBox.Show(likeModel.ErrorMsg);
                     // Code 14 shows the server's message and still marks the thread as bumped.
                     Messenger.Default.Send<bool>(true, "IsDing");
                 }
-                else if (likeModel.ErrorCode == "1")
+                else if (likeModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -1691,7 +1691,7 @@ namespace VelvoLio.ViewModel
 
                     Messenger.Default.Send<bool>((FavoLikeBarList.Count <= 0), "NoBar");
                 }
-                else if (favoLikeModel.ErrorCode == "1")
+                else if (favoLikeModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -1873,7 +1873,7 @@ namespace VelvoLio.ViewModel
                     }
                 }
 
-                else if (themePageModel.ErrorCode == "3")
+                else if (themePageModel.ErrorCode == CapiErrno.FORUM_NOT_EXIST)
                 {
                     GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<bool>(true, "NoTheme");
                 }
@@ -1883,7 +1883,7 @@ namespace VelvoLio.ViewModel
                     GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<bool>(true, "NoSupport");
 
                 }
-                else if (themePageModel.ErrorCode == "1")
+                else if (themePageModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -2000,7 +2000,7 @@ namespace VelvoLio.ViewModel
                     Messenger.Default.Send<bool>(true, "ForumDetailTop");
                     Messenger.Default.Send<bool>(lz == "0", "OnlyLZ");
                 }
-                else if (forumDetailModel.ErrorCode == "4")
+                else if (forumDetailModel.ErrorCode == CapiErrno.THREAD_NOT_EXIST)
                 {
                     if (!String.IsNullOrEmpty(forumDetailModel.ErrorMsg))
                     {
@@ -2015,7 +2015,7 @@ namespace VelvoLio.ViewModel
                         Utilities.ShowToastPrompt("", forumDetailModel.ErrorMsg);
                     }
                 }
-                else if (forumDetailModel.ErrorCode == "1")
+                else if (forumDetailModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -2130,7 +2130,7 @@ namespace VelvoLio.ViewModel
                     }
 
                 }
-                else if (subFloorModel.ErrorCode == "1")
+                else if (subFloorModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -2209,7 +2209,7 @@ namespace VelvoLio.ViewModel
 
                     return true;
                 }
-                else if (hotModel.ErrorCode == "1")
+                else if (hotModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -2447,7 +2447,7 @@ namespace VelvoLio.ViewModel
                     Utilities.ShowToastPrompt("", "删除成功");
                     GetFavoLikeBar("1");
                 }
-                else if (model.ErrorCode == "1")
+                else if (model.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -2659,7 +2659,7 @@ namespace VelvoLio.ViewModel
                         Messenger.Default.Send<bool>(true, "NoReplyMe");
                     }
                 }
-                else if (replyMeModel.ErrorCode == "1")
+                else if (replyMeModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -2817,7 +2817,7 @@ namespace VelvoLio.ViewModel
                         Messenger.Default.Send<bool>(true, "NoAtMe");
                     }
                 }
-                else if (atMeModel.ErrorCode == "1")
+                else if (atMeModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -2883,7 +2883,7 @@ namespace VelvoLio.ViewModel
                     VCodeUrl = getVCodeModel.Anti.VCodePicUrl;
                     VCodeMD5 = getVCodeModel.Anti.VCodeMd5;
                 }
-                else if (getVCodeModel.ErrorCode == "1")
+                else if (getVCodeModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -2921,9 +2921,9 @@ namespace VelvoLio.ViewModel
             para.Add(Parameters.ClientType);
             para.Add(Parameters.ClientVersion);
             para.Add(Parameters.IMEI);
-            para.Add("_msg_status=1");
+            para.Add("_msg_status=" + DeviceInfo.GetMsgStatus());
             para.Add("_phone_imei=" + DeviceInfo.GetIMEI());
-            para.Add("_phone_screen=480,800");
+            para.Add("_phone_screen=" + DeviceInfo.GetPhoneScreen());
             para.Add("_os_version=" + DeviceInfo.GetOsVersion());
             para.Add(Parameters.NetType);
             string PostStr = SignHelper.GetParaWithSign(para);
@@ -2942,7 +2942,7 @@ namespace VelvoLio.ViewModel
                     }
                     StorageSettings.HeadImgUrl.Value = syncModel.Config.SmallHeadImageHost;
                 }
-                else if (syncModel.ErrorCode == "1")
+                else if (syncModel.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";

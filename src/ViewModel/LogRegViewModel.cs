@@ -153,7 +153,7 @@ namespace VelvoLio.ViewModel
                         GlobalNavigationService.SafylyToMainPage();
                     }
                 }
-                else if (registerModel.ErrorCode == "5") //需要验证码
+                else if (registerModel.ErrorCode == CapiErrno.NEED_VCODE) //需要验证码
                 {
                     // Error code 5 means a captcha is needed. The image URL and its MD5 are stored
                     // so the next attempt can send both.
@@ -161,7 +161,7 @@ namespace VelvoLio.ViewModel
                     VCodeUrl = registerModel.Anti.VCodePicUrl;
                     VCodeMD5 = registerModel.Anti.VCodeMd5;
                 }
-                else if (registerModel.ErrorCode == "16")
+                else if (registerModel.ErrorCode == CapiErrno.USERNAME_HAS_REGED)
                 {
                     MessageBox.Show(registerModel.ErrorMsg);
                 }
@@ -253,13 +253,13 @@ namespace VelvoLio.ViewModel
                     this.UserName = registerModel.User.Name;
                     GlobalNavigationService.SafylyToMainPage();
                 }
-                else if (registerModel.ErrorCode == "5") //需要验证码
+                else if (registerModel.ErrorCode == CapiErrno.NEED_VCODE) //需要验证码
                 {
                     VCodeVisible = Visibility.Visible;
                     VCodeUrl = registerModel.Anti.VCodePicUrl;
                     VCodeMD5 = registerModel.Anti.VCodeMd5;
                 }
-                else if (registerModel.ErrorCode == "16")
+                else if (registerModel.ErrorCode == CapiErrno.USERNAME_HAS_REGED)
                 {
                     MessageBox.Show(registerModel.ErrorMsg);
                 }
@@ -344,19 +344,19 @@ namespace VelvoLio.ViewModel
                     this.UserName = loginModel.User.Name;
                     GlobalNavigationService.SafylyToMainPage();
                 }
-                else if (loginModel.ErrorCode == "2")
+                else if (loginModel.ErrorCode == CapiErrno.USERNAME_OR_PASSWD_ERROR)
                 {
                     // For code 2 the captcha area is hidden before the server's message is shown.
                     VCodeVisible = Visibility.Collapsed;
                     MessageBox.Show(loginModel.ErrorMsg);
                 }
-                else if (loginModel.ErrorCode == "5") //登录失败 ，需要验证码
+                else if (loginModel.ErrorCode == CapiErrno.NEED_VCODE) //登录失败 ，需要验证码
                 {
                     VCodeVisible = Visibility.Visible;
                     VCodeUrl = loginModel.Anti.VCodePicUrl;
                     VCodeMD5 = loginModel.Anti.VCodeMd5;
                 }
-                else if (loginModel.ErrorCode == "6") // 需要刷新验证码
+                else if (loginModel.ErrorCode == CapiErrno.VCODE_INPUT_ERROR) // 需要刷新验证码
                 {
                     VCodeVisible = Visibility.Visible;
                     VCodeUrl = loginModel.Anti.VCodePicUrl;

@@ -218,7 +218,7 @@ namespace VelvoLio.ViewModel
                         Messenger.Default.Send<bool>(true, "PersonalSuccess");
                     }
                 }
-                else if (personaldata.ErrorCode == "1")
+                else if (personaldata.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     // Clearing the BDUSS login token forces a fresh sign-in, since every request
@@ -422,7 +422,7 @@ namespace VelvoLio.ViewModel
                     Messenger.Default.Send<bool>(true, "ConcernTop");
                     Messenger.Default.Send<PageModel>(concerndata.Page, "ConcernPage");
                 }
-                else if (concerndata.ErrorCode == "1")
+                else if (concerndata.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -606,7 +606,7 @@ namespace VelvoLio.ViewModel
                     Messenger.Default.Send<bool>(true, "FansTop");
                     Messenger.Default.Send<PageModel>(fansdata.Page, "FansPage");
                 }
-                else if (fansdata.ErrorCode == "1")
+                else if (fansdata.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -695,7 +695,7 @@ namespace VelvoLio.ViewModel
                         Utilities.ShowToastPrompt("", conceerndata.ErrorMsg);
                     }
                 }
-                else if (conceerndata.ErrorCode == "1")
+                else if (conceerndata.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
@@ -772,7 +772,7 @@ namespace VelvoLio.ViewModel
                     PersonalData.User.Sex = sex;
                     GlobalNavigationService.SafelyBack();
                 }
-                else if (modifydata.ErrorCode == "1")
+                else if (modifydata.ErrorCode == CapiErrno.USER_NOT_LOGIN)
                 {
                     MessageBox.Show("用户未登录或登录已过期");
                     StorageSettings.UserCache.Value.BDUSS = "";
