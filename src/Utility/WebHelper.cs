@@ -23,8 +23,7 @@ namespace VelvoLio.Utility
         {
             // Each call creates its own WebClient, so parallel downloads do not share a client.
             WebClient client = new WebClient();
-            var result = await client.DownloadStringTaskAsync(new Uri(uri));
-            return result;
+            return await client.DownloadStringTaskAsync(new Uri(uri));
         }
 
         /// <summary>
