@@ -20,7 +20,7 @@ namespace WatermarkedTextBoxControl
 
         //you have to use binding to be able to directly update source
         public static readonly DependencyProperty UpdateSourceProperty = DependencyProperty.Register("UpdateSource", typeof(bool), typeof(WatermarkedTextBox),
-            new PropertyMetadata((bool)true, UpdateSourcePropertyChanged));
+            new PropertyMetadata(true, UpdateSourcePropertyChanged));
 
         public Style WatermarkStyle
         {
